@@ -68,8 +68,8 @@ public class ScoreManager : MonoBehaviour {
             yield return new WaitForSeconds(.1f);
             scoreText.fontSize += i;
         }
-		// Adds 3 normally, or 6 while double points is on.
-		AddPoints ((3 * GetScoreMultiplier())); // increase by 3 if standard multiplier, 6 if double points
+		// Adds 3 normally, or 6 while double points is on: GameManager applies the multiplier.
+		AddPoints (3); // increase by 3 if standard multiplier, 6 if double points
         for (int i = 0; i < ScoreManager.FONT_ZOOM_AMT; i++) {
             yield return new WaitForSeconds(0.1f);
             scoreText.fontSize -= i;

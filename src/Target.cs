@@ -15,6 +15,21 @@ public class Target : MonoBehaviour
 	private bool targetFirstSpotted;
 	private float targetStartTime;
 
+	bool isHit = false;
+
+	// A plain target scores once for the player of its layer and is removed.
+	void OnCollisionEnter(Collision other) {
+		if (other.gameObject.name == "Line" && !isHit) {
+			isHit = true;
+			if (gameObject.layer == 11) {
+				EventManager.TriggerEvent ("HitTarget");
+			} else {
+				EventManager.TriggerEvent ("HitTarget-Player2");
+			}
+			Destroy (gameObject);
+		}
+	}
+
 	// Targets destory themselves after 3 seconds
 	IEnumerator DelayedDestroyTarget() {
 		yield return new WaitForSeconds(3f);

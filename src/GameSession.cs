@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameSession {
+	//the samurai this player plays with
+	public Samurai samurai;
+}
