@@ -105,7 +105,7 @@ namespace Facebook.Unity
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) =>
-            Console.WriteLine("FB.LogAppEvent: " + logEvent + " " + JsonSerializer.Serialize(new { valueToSum, parameters }));
+            Console.WriteLine("FB.LogAppEvent: " + logEvent + " " + valueToSum + " " + string.Join(", ", (parameters ?? new Dictionary<string, object>()).Select(p => p.Key + "=" + p.Value)));
 
         public static void GetDeepLink(FacebookDelegate<IAppLinkResult> callback) =>
             callback(new Result { Url = DeepLink, RawResult = JsonSerializer.Serialize(new { url = DeepLink }) });
