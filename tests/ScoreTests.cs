@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
@@ -6,8 +7,6 @@ using Xunit;
 
 public class ScoreTests : GameTest
 {
-    const string PinnedKey = "3082010A0282010100BE053C9D4282B2ADBB73DEB6D7413D96C6384CBD95DF52DC9CF1FB9F761C82FD8231A97FBF9D5A062848772015801B598FE7DF92D4A3AC13FC8E544198EFD9A5F9ECD52C5A8A1E77FF57CF00C8CEF0EF12BAE620DC09C18540F84529D8AC2F444E47E015EA626F6D3F17EB09A17A5184F0C78FC86992147961275BB735268C45828788A5790DF6058E05E49A0C57DF4813B811B5597824514BD37AF34028ED2C2AF0827FD77443FF688D6B5E4BA57EBB45DB5AA9F953661CC300ECF563575D5C57332B8A486E7194A5E76CF98F01C29CF3D34A8CDE642ED766887A128AF75EF0827ACAC10AF3090B21D62E0C1299D468A319CAC00445AFF31AA74847E191230D0203010001";
-
     static GameManager Player(int score, string name = "Ann")
     {
         var manager = Manager();
@@ -78,7 +77,7 @@ public class ScoreTests : GameTest
     {
         using var issuerKey = RSA.Create(2048);
         var name = new X500DistinguishedName("CN=scores");
-        var pinned = new PublicKey(new Oid("1.2.840.113549.1.1.1"), new AsnEncodedData(new byte[] { 5, 0 }), new AsnEncodedData(Convert.FromHexString(PinnedKey)));
+        var pinned = new PublicKey(new Oid("1.2.840.113549.1.1.1"), new AsnEncodedData(new byte[] { 5, 0 }), new AsnEncodedData(Convert.FromHexString((string)typeof(GameManager).GetField("PUB_KEY", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))));
         var signer = X509SignatureGenerator.CreateForRSA(issuerKey, RSASignaturePadding.Pkcs1);
         var now = DateTimeOffset.UtcNow;
         var withPin = new CertificateRequest(name, pinned, HashAlgorithmName.SHA256).Create(name, signer, now, now.AddDays(1), new byte[] { 1 });
@@ -99,7 +98,8 @@ public class ScoreTests : GameTest
         menu.playAgain();
         StandIn.Frame();
         Assert.Equal("ATM", Application.loadedLevelName);
-        Assert.Equal("0", manager.getSinglePlayerScoreString() + manager.getSecondPlayerScoreString().Trim('0'));
+        Assert.Equal("0", manager.getSinglePlayerScoreString());
+        Assert.Equal("0", manager.getSecondPlayerScoreString());
 
         manager.isStoryMode = true;
         manager.currentStoryLevel = 3;
