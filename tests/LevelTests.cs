@@ -205,6 +205,11 @@ public class LevelTests : GameTest
         Assert.Equal("-11", one.scoreText.text);
         Assert.Equal("0", two.scoreText.text);
         Assert.Equal("-11", manager.getSinglePlayerScoreString());
+
+        two.enabled = false;
+        Slice(Sliceable<Target>(0));
+        StandIn.Run(1.1f);
+        Assert.Equal("0", manager.getSecondPlayerScoreString());
     }
 
     [Fact]
