@@ -110,7 +110,9 @@ public class GameManager : MonoBehaviour {
 
 		IDictionary dict = Json.Deserialize( result.RawResult ) as IDictionary;
 
-		_instance.userId = dict["name"].ToString();
+		if (dict != null && dict["name"] != null) {
+			_instance.userId = dict["name"].ToString();
+		}
 	}
 
 	public void setGuestInfo() {
@@ -347,7 +349,7 @@ public class GameManager : MonoBehaviour {
 		}
 		catch (Exception e)
 		{
-			Console.WriteLine("Error: {0}", e.Message);
+			Debug.Log("Error: " + e.Message);
 		}
 	}
 	

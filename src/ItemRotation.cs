@@ -8,6 +8,6 @@ public class ItemRotation : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		transform.Rotate(Vector3.forward * (-90.0f));
+		transform.Rotate(Vector3.forward * (-90.0f * Time.deltaTime));
 	}
 }

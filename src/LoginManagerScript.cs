@@ -32,13 +32,14 @@ public class LoginManagerScript : MonoBehaviour {
 	}
 
 	public void facebookLoginPressed() {
+		if (!enabled) {
+			return;
+		}
 		Debug.Log ("Login Pressed");
 		List<string> permissions = new List<string> ();
 		permissions.Add ("public_profile");
 		Debug.Log ("FB PERMS: " + permissions);
-		// The permission list above is only logged; the login request passes "public_profile"
-		// directly.
-		FB.LogInWithReadPermissions ("public_profile",  LoginCallback);
+		FB.LogInWithReadPermissions (permissions,  LoginCallback);
 	}
 
 	/// <summary>

@@ -243,7 +243,7 @@ public class UIManager : MonoBehaviour {
 		                    "&link=" + WWW.EscapeURL(linkParameter) +
 		                    "&name=" + WWW.EscapeURL(nameParameter) +
 		                    "&caption=" + WWW.EscapeURL(captionParameter) + 
-		                    "&description=I just earned " + GameManager.instance.player1GameSession.samurai.score.ToString() + " points in #SecuritySamurai. Try to beat me! Download Security Samurai Game on Google Play or the App Store" +
+		                    "&description=" + WWW.EscapeURL("I just earned " + GameManager.instance.player1GameSession.samurai.score.ToString() + " points in #SecuritySamurai. Try to beat me! Download Security Samurai Game on Google Play or the App Store") +
 		                    "&picture=" + WWW.EscapeURL("https://game.samurai-studio.example/images/security_samurai.png") +
 		                    "&redirect_uri=" + WWW.EscapeURL(redirectParameter));
 	}

@@ -313,10 +313,10 @@ public class LevelTests : GameTest
     public void ItemRotationTurnsAboutItsForwardAxis()
     {
         var item = Make<ItemRotation>();
-        StandIn.Frame();
+        StandIn.Frame(0.5f);
         var right = item.transform.rotation * Vector3.right;
-        Assert.Equal(-1, right.y, 3);
-        StandIn.Frame();
+        Assert.Equal(-0.7071, right.y, 3);
+        StandIn.Frame(1.5f);
         Assert.Equal(-1, (item.transform.rotation * Vector3.right).x, 3);
     }
 }

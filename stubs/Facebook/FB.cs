@@ -79,7 +79,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity) => onInitComplete();
 
-        public static void LogInWithReadPermissions(string permissions, FacebookDelegate<ILoginResult> callback)
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             var result = new Result { Cancelled = Account == null };
             if (Account != null)
