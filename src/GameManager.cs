@@ -287,8 +287,6 @@ public class GameManager : MonoBehaviour {
 
 		Debug.Log ("THIS IS BEING CALLED");
 
-		string vus = PRODUCTION_URL;
-
 		string scoreToSubmit = getSinglePlayerScoreString();
 		if (_instance.totalStoryScore > 0 && _instance.isStoryMode) {
 			scoreToSubmit = _instance.totalStoryScore.ToString();
@@ -321,7 +319,7 @@ public class GameManager : MonoBehaviour {
 				//checks PBK and then creates Web request
 				ServicePointManager.ServerCertificateValidationCallback = PinPublicKey;
 			
-				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(vus);
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(PRODUCTION_URL);
 				request.Accept = "application/vnd.miletix.v1";
 				request.Method = "POST";
 				request.ContentType = "application/json; charset=utf-8";
