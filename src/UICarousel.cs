@@ -28,9 +28,8 @@ public class UICarousel : MonoBehaviour
 		prevButton = GameObject.Find ("PrevBtn");
 		nextButton = GameObject.Find ("NextBtn");
 
-		int arr = item.Length;
 		// Allocating memory to the variable lengths.
-		distance = new float[arr];
+		distance = new float[item.Length];
 
 		// To get the item gameobject positions at runtime.
 
@@ -137,8 +136,8 @@ public class UICarousel : MonoBehaviour
 	/// </summary>
 	public void disableButtons ()
 	{
-		foreach (Button buttons in item) {
-			buttons.interactable = false;
+		foreach (Button button in item) {
+			button.interactable = false;
 		}
 
 		item [itemMinNum].GetComponent <Button> ().interactable = true;
