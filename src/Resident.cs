@@ -39,10 +39,10 @@ public class Resident : Target
 			} else {
 				// Maybe we're looking at a parent, search through children
 				for (int ix = 0; ix < transform.childCount; ix++) {
-					GameObject c = transform.GetChild(ix).gameObject;
-					Renderer cR = c.GetComponent<Renderer>();
-					if (cR != null) {
-						cR.enabled = false;
+					GameObject child = transform.GetChild(ix).gameObject;
+					Renderer childRenderer = child.GetComponent<Renderer>();
+					if (childRenderer != null) {
+						childRenderer.enabled = false;
 					}
 				}
 			}
@@ -55,8 +55,7 @@ public class Resident : Target
 					GameObject deChild = derezzedClone.transform.GetChild(ix).gameObject;
 					deChild.layer = derezzedClone.layer;
 					Rigidbody deBody = deChild.GetComponent<Rigidbody>();
-					Vector3 toAdd = NormalizedCollisionDir(other, deChild.transform, 5f);
-					deBody.AddForce(toAdd, ForceMode.Impulse);
+					deBody.AddForce(NormalizedCollisionDir(other, deChild.transform, 5f), ForceMode.Impulse);
 				}
 			}
 		}
