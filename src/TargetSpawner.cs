@@ -91,7 +91,7 @@ public class TargetSpawner : MonoBehaviour
     return Time.time < volleyEndTime || forceRepeatForever;
   }
 
-  // When targets spawn, they ccreate a bompound force of data to use when flinging the item off of the spawner
+  // When targets spawn, they create a compound force of data to use when flinging the item off of the spawner
   void SpawnTarget() {
     // A volleyCount of 0 spawns nothing but still counts as a volley.
     for (int i = 0; i < volleyCount; i++) {
@@ -114,14 +114,14 @@ public class TargetSpawner : MonoBehaviour
         }
       }
 
-      Rigidbody runner = go.GetComponent<Rigidbody>();
-      if (forceGravity) { runner.useGravity = true; }
+      Rigidbody body = go.GetComponent<Rigidbody>();
+      if (forceGravity) { body.useGravity = true; }
       // The impulse is divided by the mass, while VelocityChange ignores the mass. The prefab must
       // have a Rigidbody.
-      runner.AddForce(RandomVector3(impulseXRange, impulseYRange, impulseZRange), ForceMode.Impulse);
-      runner.AddForce(RandomVector3(velocityXRange, velocityYRange, velocityZRange), ForceMode.VelocityChange);
-      runner.AddTorque(transform.up * torqueUp);
-      runner.AddTorque(transform.right * torqueRight);
+      body.AddForce(RandomVector3(impulseXRange, impulseYRange, impulseZRange), ForceMode.Impulse);
+      body.AddForce(RandomVector3(velocityXRange, velocityYRange, velocityZRange), ForceMode.VelocityChange);
+      body.AddTorque(transform.up * torqueUp);
+      body.AddTorque(transform.right * torqueRight);
     }
   }
 
