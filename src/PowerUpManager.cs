@@ -84,8 +84,7 @@ public class PowerUpManager : MonoBehaviour {
 	// Sets the game timescale to the desired amount
 	public static void SetSlowMotion(bool slow) {
 		isRunning = true;
-		float timeScale = slow ? PowerUpManager.SLOW_MOTION_SCALE: 1f;
-		Time.timeScale = timeScale;
+		Time.timeScale = slow ? PowerUpManager.SLOW_MOTION_SCALE: 1f;
 		// Keeps the physics step fixed in real time. At 0.5 the step becomes 0.01 game seconds,
 		// which is still 0.02 real seconds. Restoring the scale sets it back to 0.02.
 		Time.fixedDeltaTime = Time.timeScale * 0.02f;
