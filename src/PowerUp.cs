@@ -71,10 +71,10 @@ public class PowerUp : Target {
 	}
 
     IEnumerator ShowPowerupText() {
-        GameObject pointScore = Instantiate(powerUpText, this.transform.position, Quaternion.identity) as GameObject;
-        pointScore.layer = gameObject.layer;
-        pointScore.transform.position = this.transform.position;
-        TextMesh textMesh = pointScore.GetComponent<TextMesh>();
+        GameObject powerUpLabel = Instantiate(powerUpText, this.transform.position, Quaternion.identity) as GameObject;
+        powerUpLabel.layer = gameObject.layer;
+        powerUpLabel.transform.position = this.transform.position;
+        TextMesh textMesh = powerUpLabel.GetComponent<TextMesh>();
         int fontSize = textMesh.fontSize;
 
         switch (powerUpEvent) {
@@ -106,7 +106,7 @@ public class PowerUp : Target {
 
         yield return new WaitForSeconds(0.04f);
 
-        Destroy(pointScore);
+        Destroy(powerUpLabel);
         // The power-up object is destroyed only once the label is gone, so the coroutine runs to
         // the end.
         Destroy(this.gameObject);
