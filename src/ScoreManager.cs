@@ -60,7 +60,7 @@ public class ScoreManager : MonoBehaviour {
         scoreText.color = DefaultScoreTextColor;
     }
 
-	// Coutoutine to show +3 when player's score increases
+	// Coroutine to show +3 when player's score increases
 	IEnumerator HitTarget () {
         renderingText = true;
         scoreText.color = Color.green;
@@ -120,7 +120,7 @@ public class ScoreManager : MonoBehaviour {
         scoreText.color = DefaultScoreTextColor;
     }
 
-	// Coutoutine to show +3 when player's score increases
+	// Coroutine to show +3 when player's score increases
     IEnumerator HitP2Target () {
         renderingText = true;
         scoreText.color = Color.green;

@@ -30,7 +30,7 @@ public class Target : MonoBehaviour
 		}
 	}
 
-	// Targets destory themselves after 3 seconds
+	// Targets destroy themselves after 3 seconds
 	IEnumerator DelayedDestroyTarget() {
 		yield return new WaitForSeconds(3f);
 		Destroy(gameObject);
